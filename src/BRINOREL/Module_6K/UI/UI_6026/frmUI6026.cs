@@ -68,6 +68,14 @@ namespace LANNOTRA
         byte[] DIEnBit = new byte[16];
         bool actived = false;
 
+        CIO gIO;
+        ConfigCtrl ioConfig;
+        WDTCtrl wdt;
+        iniComment iniCtrl;
+        Color onColor, onForeColor, offColor, offForeColor;
+        int Firmware = 0;
+        uint channelStatus = 0;
+
         #endregion
 
         #region Common Functions
@@ -132,6 +140,52 @@ namespace LANNOTRA
                     this.Text = gIO.module.Aliases + " Firmware[" + String.Format("{0:X4}", Firmware) + "]";
 
             tabAO.SelectedIndex = 0;
+        }
+
+        private void frmUI6026_Shown(object sender, System.EventArgs e)
+        {
+            runFlag = true;
+            RunMonitor();
+        }
+
+        private void frmUI6026_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            runFlag = false;
+            EventCenter.doConfigEvent -= new EventCenter.ConfigEventHandler(this.OnConfigEvent);
+            EventCenter.ExceptionEvent -= new EventCenter.ExceptionHandler(this.OnExceptionMessage);
+        }
+
+        private void LoadVer()
+        {
+            Firmware = gIO.module.Firmware;
+        }
+
+        private void LoadConfig(CIO io)
+        {
+            if ((io.FF & 0x3) == 2)
+                cboDataFormat.SelectedIndex = 0;
+            else
+                cboDataFormat.SelectedIndex = 1;
+
+            for (int i = 0; i < io.module.diCh; i++)
+                DIEnBit[i] = 1;
+        }
+
+        private void btnSetting_Click(object sender, System.EventArgs e)
+        {
+            useFF = (byte)((useFF & 0xFC) | (cboDataFormat.SelectedIndex == 0 ? 2 : 0));
+            ioConfig.SetConfig(useTT, useFF);
+        }
+
+        private void OnConfigEvent(CIO io)
+        {
+            ioConfig.GetConfig(ref useTT, ref useFF);
+            LoadConfig(io);
+        }
+
+        private void OnExceptionMessage(string message, string title)
+        {
+            lstEvent.Items.Add(title + ": " + message);
         }
 
         //- UI6026 config the parameters for operation (Insert @2007/09/11)----------------
@@ -711,6 +765,84 @@ namespace LANNOTRA
 
             if (Res == 0)
                 Res = GetChTempOffset(chIndex);
+        }
+        private void DownOffset(object sender, EventArgs e)
+        {
+            TextBox[] txtOff = new TextBox[16] { txtOff0, txtOff1, txtOff2, txtOff3, txtOff4, txtOff5, txtOff6, txtOff7,
+                                             txtOff8, txtOff9, txtOff10, txtOff11, txtOff12, txtOff13, txtOff14, txtOff15};
+            short Res = 0;
+            double temp;
+            short chIndex = 0;
+
+            chIndex = Int16.Parse(((Button)sender).Tag.ToString());
+
+            temp = Utility.Utility.Str2Float(txtOff[chIndex].Text) * 10;
+            temp--;
+            if (temp <= -128) /* set min lower limit of temperature */
+                temp = -128;
+            Res = SetChTempOffset(chIndex, (float)temp);
+
+            if (Res == 0)
+                Res = GetChTempOffset(chIndex);
+        }
+        public short GetChTempOffset(short chIndex)
+        {
+            TextBox[] txtOff = new TextBox[16] { txtOff0, txtOff1, txtOff2, txtOff3, txtOff4, txtOff5, txtOff6, txtOff7,
+                                             txtOff8, txtOff9, txtOff10, txtOff11, txtOff12, txtOff13, txtOff14, txtOff15};
+            short Res = 0;
+            sbyte offset = 0;
+            CmdDebug debug = new CmdDebug("GetChTempOffset_" + chIndex.ToString());
+
+            Res = Protocol.Protocol.GetChTempOffset(gIO, ref debug, chIndex, ref offset);
+            if (Res == 0)
+                txtOff[chIndex].Text = Utility.Utility.Float2Str(offset / 10f, 1, 1);
+            return Res;
+        }
+        private short SetChTempOffset(short chIndex, float offset)
+        {
+            CmdDebug debug = new CmdDebug("SetChTempOffset_" + chIndex.ToString());
+
+            return Protocol.Protocol.SetChTempOffset(gIO, ref debug, chIndex, (sbyte)Math.Round(offset));
+        }
+
+        #endregion
+
+        #region Analog Output functions
+
+        public short GetAOTypeSlew(short chIndex)
+        {
+            Label[] lbT = new Label[16] { lbAOType0, lbAOType1, lbAOType2, lbAOType3, lbAOType4, lbAOType5, lbAOType6, lbAOType7,
+                                      lbAOType8, lbAOType9, lbAOType10, lbAOType11, lbAOType12, lbAOType13, lbAOType14, lbAOType15};
+            short Res = 0;
+            byte type = 0;
+            byte slew = 0;
+            CmdDebug debug = new CmdDebug("GetAOTypeSlew_" + chIndex.ToString());
+
+            Res = Protocol.Protocol.GetAOTypeSlew(gIO, ref debug, chIndex, ref type, ref slew);
+            if (Res == 0)
+            {
+                useChAOTypeCode[chIndex] = type;
+                lbT[chIndex].Text = String.Format("Type [{0:X2}]  Slew {1}", type, slew);
+            }
+            return Res;
+        }
+
+        public void UpdateAO()
+        {
+            Label[] lbT = new Label[16] { lbAO0, lbAO1, lbAO2, lbAO3, lbAO4, lbAO5, lbAO6, lbAO7,
+                                      lbAO8, lbAO9, lbAO10, lbAO11, lbAO12, lbAO13, lbAO14, lbAO15};
+            CmdDebug debug = new CmdDebug("ReadAO");
+
+            if (!OfflineFlag)
+            {
+                for (short i = 0; i < gIO.module.aoCh; i++)
+                {
+                    if (AOProtocol.ReadAO(gIO, ref debug, i, ref realAO[i], ref realAOHex[i]) == 0)
+                        lbT[i].Text = realAOHex[i].ToString("X4") + " [" + Utility.Utility.Float2Str(realAO[i], 2, 3) + "]";
+                    else
+                        lbT[i].Text = "Error";
+                }
+            }
         }
 
         #endregion
