@@ -110,7 +110,6 @@ namespace LANNOTRA
 
         private void frmUI6026_Load(object sender, System.EventArgs e)
         {
-            short res = 0;
             short i = 0;
 
             try
@@ -260,7 +259,7 @@ namespace LANNOTRA
         {
             int i = 0;
             
-            for (i = 0; i < (int)gIO.module.diCh; i++)
+            for (i = 0; i < gIO.module.diCh; i++)
                 ReadDICnt(i);
         }
 
@@ -324,7 +323,7 @@ namespace LANNOTRA
             Label[] DIL = new Label[16] { lbDIH0, lbDIH1, lbDIH2, lbDIH3, lbDIH4, lbDIH5, lbDIH6, lbDIH7,
                                     lbDIH8, lbDIH9, lbDIH10,lbDIH11,lbDIH12,lbDIH13,lbDIH14,lbDIH15};
             uint readint = 0;
-            byte[] readArray = new byte[(int)gIO.module.diCh];
+            byte[] readArray = new byte[gIO.module.diCh];
             CmdDebug debug;
             int i = 0;
 
@@ -349,7 +348,7 @@ namespace LANNOTRA
         private short ReadDILoLatch()
         {
             uint readint = 0;
-            byte[] readArray = new byte[(int)gIO.module.diCh];
+            byte[] readArray = new byte[gIO.module.diCh];
             Label[] DIL = new Label[16] { lbDIL0, lbDIL1, lbDIL2, lbDIL3, lbDIL4, lbDIL5, lbDIL6, lbDIL7,
                                     lbDIL8, lbDIL9, lbDIL10,lbDIL11,lbDIL12,lbDIL13,lbDIL14,lbDIL15};
             short Res = 0;
@@ -401,7 +400,7 @@ namespace LANNOTRA
                                     lbDI8, lbDI9, lbDI10,lbDI11,lbDI12,lbDI13,lbDI14,lbDI15};
             short Res = 0;
             uint readint = 0;
-            byte[] readArray = new byte[(int)gIO.module.diCh];
+            byte[] readArray = new byte[gIO.module.diCh];
             CmdDebug debug;
             int i = 0;
 
@@ -409,7 +408,7 @@ namespace LANNOTRA
             if (!OfflineFlag)
             {
                 Res = DIOProtocol.ReadDI(gIO, ref debug, ref readint, readArray);
-                for (i = 0; i < (int)gIO.module.diCh; i++)
+                for (i = 0; i < gIO.module.diCh; i++)
                 {
                     if (DIEnBit[i] == 1)
                     {
@@ -424,7 +423,7 @@ namespace LANNOTRA
             else
             {
                 readint = 0;
-                for (i = 0; i < (int)gIO.module.diCh; i++)
+                for (i = 0; i < gIO.module.diCh; i++)
                 {
                     readArray[i] = 0;
                 }
@@ -502,9 +501,9 @@ namespace LANNOTRA
                                 if (gIO.useProtocol >= 1)
                                 {
                                     if (ai_ty == 0x04 || ai_ty == 0x05 || ai_ty == 0x09 || ai_ty == 0x0a)
-                                        txtAI[i].Text = string.Format("{0:00000} [+{1}]", fAI, Utility.Utility.Float2Str((float)(fAI / Var.gMEnginSize[ai_ty]), 2, 4));
+                                        txtAI[i].Text = string.Format("{0:00000} [+{1}]", fAI, Utility.Utility.Float2Str(fAI / Var.gMEnginSize[ai_ty], 2, 4));
                                     else
-                                        txtAI[i].Text = string.Format("{0:00000} [+{1}]", fAI, Utility.Utility.Float2Str((float)(fAI / Var.gMEnginSize[ai_ty]), 3, 3));
+                                        txtAI[i].Text = string.Format("{0:00000} [+{1}]", fAI, Utility.Utility.Float2Str(fAI / Var.gMEnginSize[ai_ty], 3, 3));
                                 }
                                 else
                                 {
@@ -520,9 +519,9 @@ namespace LANNOTRA
                                 if (gIO.useProtocol >= 1)
                                 {
                                     if (ai_ty == 0x04 || ai_ty == 0x05 || ai_ty == 0x09 || ai_ty == 0x0a)
-                                        txtAI[i].Text = string.Format("{0:00000} [{1}]", fAI, Utility.Utility.Float2Str((float)(fAI / Var.gMEnginSize[ai_ty]), 2, 4));
+                                        txtAI[i].Text = string.Format("{0:00000} [{1}]", fAI, Utility.Utility.Float2Str(fAI / Var.gMEnginSize[ai_ty], 2, 4));
                                     else
-                                        txtAI[i].Text = string.Format("{0:00000} [{1}]", fAI, (float)(fAI / Var.gMEnginSize[ai_ty]));
+                                        txtAI[i].Text = string.Format("{0:00000} [{1}]", fAI, fAI / Var.gMEnginSize[ai_ty]);
                                 }
                                 else{
                                     if (ai_ty == 0x04 || ai_ty == 0x05 || ai_ty == 0x09 || ai_ty == 0x0a)
@@ -679,7 +678,7 @@ namespace LANNOTRA
 
             if (actived)
             {
-                for (index = 0; index < (int)gIO.module.aiCh; index++)
+                for (index = 0; index < gIO.module.aiCh; index++)
                 {
                     if (ckstatus[index].Checked)
                         status += (uint)(1 << index);
@@ -713,7 +712,7 @@ namespace LANNOTRA
             CheckBox[] ckstatus = new CheckBox[16] { ck0, ck1, ck2, ck3, ck4, ck5, ck6, ck7,
                                                ck8, ck9, ck10,ck11, ck12, ck13, ck14, ck15};
             uint status = 0;
-            byte[] CStatus = new byte[(int)gIO.module.aiCh];
+            byte[] CStatus = new byte[gIO.module.aiCh];
             CmdDebug debug = new CmdDebug("GetChannelStatus");
             short i = 0;
 
