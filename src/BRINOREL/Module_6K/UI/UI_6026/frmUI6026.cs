@@ -576,7 +576,7 @@ namespace LANNOTRA
                                        bdown8, bdown9, bdown10, bdown11, bdown12, bdown13, bdown14,bdown15};
             ComboBox[] cboT = new ComboBox[16] { cboAIT0, cboAIT1, cboAIT2, cboAIT3, cboAIT4, cboAIT5, cboAIT6, cboAIT7,
                                            cboAIT8, cboAIT9, cboAIT10, cboAIT11,cboAIT12, cboAIT13, cboAIT14, cboAIT15};
-            byte battT = 0;
+            byte typeCode = 0;
             CmdDebug debug;
             int j = 0;
             string curType;
@@ -584,11 +584,11 @@ namespace LANNOTRA
             {
                 actived = false;
                  debug = new CmdDebug("GetChTypeCode_"+chIndex.ToString());
-                Res = Protocol.Protocol.GetChTypeCode(gIO, ref debug, chIndex, ref battT);
+                Res = Protocol.Protocol.GetChTypeCode(gIO, ref debug, chIndex, ref typeCode);
 
                 if (Res == 0)
                 {
-                    if (battT == 0x2A)
+                    if (typeCode == 0x2A)
                     {
                         bupT[chIndex].Enabled = true;
                         bdnT[chIndex].Enabled = true;
@@ -599,12 +599,12 @@ namespace LANNOTRA
                         bdnT[chIndex].Enabled = false;
                     }
 
-                    channelTypeCode[chIndex] = battT;
+                    channelTypeCode[chIndex] = typeCode;
 
                     for (j = 0; j < cboT[chIndex].Items.Count; j++)
                     {
                         curType = (string)cboT[chIndex].Items[j];
-                        if (System.Convert.ToByte(curType.Substring(1, 2), 16) == battT)
+                        if (System.Convert.ToByte(curType.Substring(1, 2), 16) == typeCode)
                         {
                             cboT[chIndex].SelectedIndex = j;
                             focus = true;
@@ -612,7 +612,7 @@ namespace LANNOTRA
                         }
                     }
                     if (!focus)
-                        MessageBox.Show(gIO.module.ID + " has no channel AI type code " + String.Format("{0:X2}h", battT), "Error");
+                        MessageBox.Show(gIO.module.ID + " has no channel AI type code " + String.Format("{0:X2}h", typeCode), "Error");
                 }
                 actived = true;
             }
@@ -629,7 +629,7 @@ namespace LANNOTRA
                                            cboAIT8, cboAIT9, cboAIT10, cboAIT11,cboAIT12, cboAIT13, cboAIT14, cboAIT15};
             short chIndex;
             short Res = 0;
-            byte battT = 0;
+            byte typeCode = 0;
 
             chIndex = Int16.Parse(((ComboBox)sender).Tag.ToString());
 
@@ -639,11 +639,11 @@ namespace LANNOTRA
                 {
                     if (chIndex == 0 && ckAsCh0.Checked)
                     {
-                        battT = System.Convert.ToByte(cboT[0].Text.Substring(1, 2), 16);
+                        typeCode = System.Convert.ToByte(cboT[0].Text.Substring(1, 2), 16);
                         for (chIndex = 0; chIndex < gIO.module.aiCh; chIndex++)
                         {
                             debug = new CmdDebug("SetChTypeCode_" + chIndex.ToString());
-                            Res = Protocol.Protocol.SetChTypeCode(gIO, ref debug, chIndex, battT);
+                            Res = Protocol.Protocol.SetChTypeCode(gIO, ref debug, chIndex, typeCode);
                             if (Res == 0)
                             {
                                 GetChTypeCode(chIndex);
@@ -652,9 +652,9 @@ namespace LANNOTRA
                     }
                     else
                     {
-                        battT = System.Convert.ToByte(cboT[chIndex].Text.Substring(1, 2), 16);
+                        typeCode = System.Convert.ToByte(cboT[chIndex].Text.Substring(1, 2), 16);
                         debug = new CmdDebug("SetChTypeCode_" + chIndex.ToString());
-                        Res = Protocol.Protocol.SetChTypeCode(gIO, ref debug, chIndex, battT);
+                        Res = Protocol.Protocol.SetChTypeCode(gIO, ref debug, chIndex, typeCode);
                         if (Res == 0)
                         {
                             GetChTypeCode(chIndex);
