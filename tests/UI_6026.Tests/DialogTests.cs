@@ -64,7 +64,7 @@ namespace LANNOTRA.Tests
         static void Click(Form form, string name)
         {
             Button button = Get<Button>(form, name);
-            Get<TabControl>(form, "tabAO").SelectedTab = (TabPage)button.Parent;
+            Get<TabControl>(form, "tabMain").SelectedTab = (TabPage)button.Parent;
             button.PerformClick();
         }
 
@@ -92,7 +92,7 @@ namespace LANNOTRA.Tests
                 Assert.False(Get<Button>(form, "bup0").Enabled);
                 Assert.Equal("Type [30]  Slew 4", Text(form, "lbAOType0"));
                 Assert.Equal(0, Get<ComboBox>(form, "cboDataFormat").SelectedIndex);
-                Assert.Equal(4, Get<TabControl>(form, "tabAO").TabCount);
+                Assert.Equal(4, Get<TabControl>(form, "tabMain").TabCount);
             });
         }
 
@@ -109,7 +109,7 @@ namespace LANNOTRA.Tests
             {
                 Assert.Equal(title, form.Text);
                 Assert.Equal(button, Text(form, "btnSetting"));
-                Assert.Equal(pages, Get<TabControl>(form, "tabAO").TabCount);
+                Assert.Equal(pages, Get<TabControl>(form, "tabMain").TabCount);
             });
         }
 

@@ -11,7 +11,7 @@ namespace LANNOTRA
 {
     partial class frmUI6026
     {
-        private TabControl tabAO;
+        private TabControl tabMain;
         private ComboBox cboDataFormat;
         private Button btnSetting, btnClearLatch;
         private CheckBox ckAsCh0;
@@ -34,12 +34,12 @@ namespace LANNOTRA
             string[] aiTypes = new string[] { "[04] -1~+1 V", "[05] -2.5~+2.5 V", "[07] +4~+20 mA", "[08] -10~+10 V",
                                               "[09] -5~+5 V", "[0D] -20~+20 mA", "[2A] -50~+150 C" };
             this.SuspendLayout();
-            AddControl<TabControl>(this, "tabAO", "", 0, 0, 0).Dock = DockStyle.Fill;
-            TabPage tbConfig = AddControl<TabPage>(tabAO, "tbConfig", "Configuration", 0, 0, 0);
-            TabPage tbDI = AddControl<TabPage>(tabAO, "tbDI", "DI", 0, 0, 0);
-            TabPage tbAI = AddControl<TabPage>(tabAO, "tbAI", "AI", 0, 0, 0);
-            TabPage tbAO = AddControl<TabPage>(tabAO, "tbAO", "AO", 0, 0, 0);
-            AddControl<ListBox>(AddControl<TabPage>(tabAO, "tbEvent", "Event", 0, 0, 0), "lstEvent", "", 0, 0, 0).Dock = DockStyle.Fill;
+            AddControl<TabControl>(this, "tabMain", "", 0, 0, 0).Dock = DockStyle.Fill;
+            TabPage tbConfig = AddControl<TabPage>(tabMain, "tbConfig", "Configuration", 0, 0, 0);
+            TabPage tbDI = AddControl<TabPage>(tabMain, "tbDI", "DI", 0, 0, 0);
+            TabPage tbAI = AddControl<TabPage>(tabMain, "tbAI", "AI", 0, 0, 0);
+            TabPage tbAO = AddControl<TabPage>(tabMain, "tbAO", "AO", 0, 0, 0);
+            AddControl<ListBox>(AddControl<TabPage>(tabMain, "tbEvent", "Event", 0, 0, 0), "lstEvent", "", 0, 0, 0).Dock = DockStyle.Fill;
 
             AddControl<Label>(tbConfig, "", "Data Format", 10, 180, 200);
             AddControl<ComboBox>(tbConfig, "cboDataFormat", "", 10, 205, 200).DropDownStyle = ComboBoxStyle.DropDownList;

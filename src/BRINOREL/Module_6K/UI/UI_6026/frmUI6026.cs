@@ -138,7 +138,7 @@ namespace LANNOTRA
                 else
                     this.Text = gIO.module.Aliases + " Firmware[" + String.Format("{0:X4}", Firmware) + "]";
 
-            tabAO.SelectedIndex = 0;
+            tabMain.SelectedIndex = 0;
         }
 
         private void frmUI6026_Shown(object sender, System.EventArgs e)
@@ -202,17 +202,17 @@ namespace LANNOTRA
             cboDataFormat.Items.Add(Var.formatString[0]);
 
             ioConfig = new ConfigCtrl(gIO, OfflineFlag, supportParity, supportDelay, supportModbusEngineer, supportModuleTypeCode);
-            tabAO.TabPages[0].Controls.Add(ioConfig);
+            tabMain.TabPages[0].Controls.Add(ioConfig);
             ioConfig.GetConfig(ref useTT, ref useFF);
 
             hasWDT = true;
             wdt = new WDTCtrl(gIO, OfflineFlag);
-            tabAO.TabPages[3].Controls.Add(wdt);
+            tabMain.TabPages[3].Controls.Add(wdt);
 
             if ((gIO.isRemote || gIO.slotLocate >= 0) && !gIO.module.ru87K)
             {
                 iniCtrl = new iniComment(gIO);
-                tabAO.TabPages[0].Controls.Add(iniCtrl);
+                tabMain.TabPages[0].Controls.Add(iniCtrl);
                 iniCtrl.Location = new Point(btnSetting.Left,btnSetting.Top-btnSetting.Height-10);
                 btnSetting.Width = iniCtrl.Width;
                 btnSetting.Text = "Write Configurations to I/O Module";
@@ -221,13 +221,13 @@ namespace LANNOTRA
             if (gIO.ifDebug == 0)
             {
                 int i = 0;
-                foreach (TabPage tpage in tabAO.TabPages)
+                foreach (TabPage tpage in tabMain.TabPages)
                 {
                     if (tpage.Name == "tbEvent")
                         break;
                     i++;
                 }
-                tabAO.TabPages.RemoveAt(i);
+                tabMain.TabPages.RemoveAt(i);
             }
         }
 
