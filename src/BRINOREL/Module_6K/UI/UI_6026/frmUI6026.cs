@@ -335,11 +335,11 @@ namespace LANNOTRA
                 {
                     if (DIEnBit[i] == 1)
                     {
-                        SetLatchCorlor(DIL[i], readArray[i]);
+                        SetLatchColor(DIL[i], readArray[i]);
                     }
                     else
                     {
-                        SetLatchCorlor(DIL[i], 15);
+                        SetLatchColor(DIL[i], 15);
                     }
                 }
             }
@@ -363,17 +363,17 @@ namespace LANNOTRA
                 {
                     if (DIEnBit[i] == 1)
                     {
-                        SetLatchCorlor(DIL[i], readArray[i]);
+                        SetLatchColor(DIL[i], readArray[i]);
                     }
                     else
                     {
-                        SetLatchCorlor(DIL[i], 15);
+                        SetLatchColor(DIL[i], 15);
                     }
                 }
             }
             return Res;
         }
-        private void SetLatchCorlor(Label di, byte on)
+        private void SetLatchColor(Label di, byte on)
         {
             if (on == 1)
             {
@@ -412,11 +412,11 @@ namespace LANNOTRA
                 {
                     if (DIEnBit[i] == 1)
                     {
-                        SetCorlor(DI[i], readArray[i]);
+                        SetColor(DI[i], readArray[i]);
                     }
                     else
                     {
-                        SetCorlor(DI[i], 15);
+                        SetColor(DI[i], 15);
                     }
                 }
             }
@@ -431,7 +431,7 @@ namespace LANNOTRA
             return Res;
 
         }
-        private void SetCorlor(Label di, byte on)
+        private void SetColor(Label di, byte on)
         {
             if (on == 1)
             {
